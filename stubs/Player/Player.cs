@@ -53,14 +53,12 @@ public static class Player
         item.tag = "Item";
         item.GetComponent<BoxCollider2D>().isTrigger = true;
         Add(item, "Info", typeof(Text));
-        GameObject brick = Resources.Prefabs["Brick"] = Box(Add(null, "Brick", typeof(Image), typeof(Brick), typeof(BoxCollider2D)), 0, 0, 120, 50);
-        brick.tag = "Brick";
-
+        Resources.Prefabs["Brick"] = Box(Add(null, "Brick", typeof(Image), typeof(Brick), typeof(BoxCollider2D)), 0, 0, 120, 50);
+        Resources.Prefabs["Brick"].tag = "Brick";
         Canvas = scene == "GameTest"
             ? Add(null, "Canvas", typeof(UIManager), typeof(GameTest))
             : Add(null, "Canvas", typeof(StartTheGame), typeof(GameController), typeof(UIManager), typeof(LoadLevelData), typeof(AudioSource));
         Canvas.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
-        ((RectTransform)Canvas.transform).sizeDelta = new Vector2(1080, 1920);
         SceneManager.LoadScene(Canvas);
         SceneManager.Frame();
     }
@@ -85,13 +83,13 @@ public static class Player
 
     private static GameObject Box(GameObject g, float x, float y, float width, float height) {
         g.transform.localPosition = new Vector3(x, y, 0);
-        g.GetComponent<BoxCollider2D>().size = ((RectTransform)g.transform).sizeDelta = new Vector2(width, height);
+        g.GetComponent<BoxCollider2D>().size = new Vector2(width, height);
         return g;
     }
 
     public static void Do(string command) {
-        string[] words = command.Trim().Split(' ', 2);
-        string arg = words.Length > 1 ? words[1] : "";
+        string[] words = (command + " ").Split(' ', 2);
+        string arg = words[1].Trim();
         try {
             switch (words[0]) {
                 case "click": Find(arg).onClick.Invoke(); break;
@@ -105,39 +103,25 @@ public static class Player
                     }
                     break;
                 case "quit": Quit = true; break;
-                default: Console.Error.WriteLine("commands: click|down|up|leave NAME, key left|right|none, step N, quit"); break;
+                default: throw new ArgumentException("commands: click|down|up|leave NAME, key left|right|none, step N, quit");
             }
         } catch (Exception e) {
             Console.Error.WriteLine(e.Message);
         }
     }
 
-    // The visible button of that name whose CanvasGroups let clicks through.
-    private static Button Find(string name) {
-        foreach ((GameObject g, int depth) in Shown(Canvas.transform, 0)) {
-            Button button = g.GetComponent<Button>();
-            bool blocked = false;
-            for (Transform t = g.transform; t != null; t = t.parent) {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                blocked |= group != null && !group.blocksRaycasts;
-            }
-            if (g.name == name && button != null && !blocked) {
-                return button;
-            }
-        }
-        throw new ArgumentException("no button " + name + " on the screen");
-    }
+    // The visible button of that name whose panel's CanvasGroup lets clicks through.
+    private static Button Find(string name) => Shown(Canvas.transform, 0).Select(s => s.Item1.GetComponent<Button>())
+        .First(b => b != null && b.gameObject.name == name && b.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts);
 
     // Every active object not under a CanvasGroup of alpha 0, with its depth.
     private static IEnumerable<(GameObject, int)> Shown(Transform t, int depth) {
         CanvasGroup group = t.GetComponent<CanvasGroup>();
-        if (!t.gameObject.activeInHierarchy || group != null && group.alpha == 0) {
-            return Enumerable.Empty<(GameObject, int)>();
-        }
-        return t.Cast<Transform>().SelectMany(c => Shown(c, depth + 1)).Prepend((t.gameObject, depth));
+        return !t.gameObject.activeInHierarchy || group != null && group.alpha == 0 ? []
+            : t.Cast<Transform>().SelectMany(c => Shown(c, depth + 1)).Prepend((t.gameObject, depth));
     }
 
-    // One line an object: name, "text", [sprite], (local position) and collider size.
+    // A line an object: its name, "text", [sprite], and where it has a collider (local position) and size.
     public static string Screen() {
         string screen = "";
         foreach ((GameObject g, int depth) in Shown(Canvas.transform, 0)) {
@@ -145,9 +129,8 @@ public static class Player
             Image image = g.GetComponent<Image>();
             BoxCollider2D box = g.GetComponent<BoxCollider2D>();
             Vector3 p = g.transform.localPosition;
-            screen += new string(' ', depth * 2) + g.name
-                + (text != null ? " \"" + text.text + "\"" : "")
-                + (image != null ? " [" + (image.sprite == null ? "" : image.sprite.name) + "]" : "")
+            screen += new string(' ', depth * 2) + g.name + (text != null ? " \"" + text.text + "\"" : "")
+                + (image != null ? " [" + image.sprite?.name + "]" : "")
                 + (box != null ? $" ({p.x:0},{p.y:0}) {box.size.x:0}x{box.size.y:0}" : "") + "\n";
         }
         return screen + "--\n";

@@ -227,10 +227,10 @@ namespace UnityEngine
     // Kept in PlayerPrefs.txt in the working directory.
     public static class PlayerPrefs
     {
-        private const string Path = "PlayerPrefs.txt";
+        private const string FileName = "PlayerPrefs.txt";
 
-        private static Dictionary<string, int> Read() => File.Exists(Path)
-            ? File.ReadAllLines(Path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
+        private static Dictionary<string, int> Read() => File.Exists(FileName)
+            ? File.ReadAllLines(FileName).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
             : new Dictionary<string, int>();
 
         public static int GetInt(string key) => Read().GetValueOrDefault(key);
@@ -238,7 +238,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) {
             Dictionary<string, int> prefs = Read();
             prefs[key] = value;
-            File.WriteAllLines(Path, prefs.Select(p => p.Key + "=" + p.Value));
+            File.WriteAllLines(FileName, prefs.Select(p => p.Key + "=" + p.Value));
         }
     }
 
@@ -252,13 +252,13 @@ namespace UnityEngine
             if (typeof(T) == typeof(GameObject)) {
                 return Prefabs.GetValueOrDefault(path) as T;
             }
-            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", System.IO.Path.GetDirectoryName(path));
-            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, System.IO.Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            string dir = Path.Combine(AppContext.BaseDirectory, "Assets/Resources", Path.GetDirectoryName(path));
+            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             if (file == null) {
                 return null;
             }
             T asset = (T)Activator.CreateInstance(typeof(T));
-            asset.name = System.IO.Path.GetFileName(path);
+            asset.name = Path.GetFileName(path);
             if (asset is TextAsset textAsset) {
                 textAsset.text = File.ReadAllText(file);
             }
