@@ -112,7 +112,8 @@ public static class Player
 
     // The visible button of that name whose panel's CanvasGroup lets clicks through.
     private static Button Find(string name) => Shown(Canvas.transform, 0).Select(s => s.Item1.GetComponent<Button>())
-        .First(b => b != null && b.gameObject.name == name && b.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts);
+        .FirstOrDefault(b => b != null && b.gameObject.name == name && b.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts)
+        ?? throw new ArgumentException("no button " + name + " on the screen");
 
     // Every active object not under a CanvasGroup of alpha 0, with its depth.
     private static IEnumerable<(GameObject, int)> Shown(Transform t, int depth) {
