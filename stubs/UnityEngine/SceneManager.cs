@@ -8,8 +8,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        private const float FixedDeltaTime = 0.02f;
-
         // The scene loaded before is destroyed; the new hierarchy goes live and gets Awake.
         public static void LoadScene(GameObject root) {
             foreach (GameObject g in GameObject.Live.Where(g => g.transform.parent == null).ToList()) {
@@ -43,7 +41,7 @@ namespace UnityEngine.SceneManagement
             List<GameObject> live = GameObject.Live.Where(g => g.activeInHierarchy).ToList();
             List<BoxCollider2D> boxes = live.Select(g => g.GetComponent<BoxCollider2D>()).Where(b => b != null).ToList();
             foreach (Rigidbody2D body in live.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null)) {
-                body.transform.Translate(body.velocity * FixedDeltaTime);
+                body.transform.Translate(body.velocity * Time.smoothDeltaTime);
                 BoxCollider2D box = body.GetComponent<BoxCollider2D>();
                 foreach (BoxCollider2D other in boxes) {
                     if (body.destroyed || other.destroyed || other == box) {
