@@ -41,7 +41,7 @@ namespace UnityEngine.SceneManagement
             List<GameObject> live = GameObject.Live.Where(g => g.activeInHierarchy).ToList();
             List<BoxCollider2D> boxes = live.Select(g => g.GetComponent<BoxCollider2D>()).Where(b => b != null).ToList();
             foreach (Rigidbody2D body in live.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null)) {
-                body.transform.Translate(body.velocity * Time.smoothDeltaTime);
+                body.transform.Translate(body.velocity * Time.fixedDeltaTime);
                 BoxCollider2D box = body.GetComponent<BoxCollider2D>();
                 foreach (BoxCollider2D other in boxes) {
                     if (body.destroyed || other.destroyed || other == box) {

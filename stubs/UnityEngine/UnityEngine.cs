@@ -208,7 +208,8 @@ namespace UnityEngine
     public static class Time
     {
         // The player's fixed frame.
-        public static float smoothDeltaTime => 0.02f;
+        public static float fixedDeltaTime => 0.02f;
+        public static float smoothDeltaTime => fixedDeltaTime;
     }
 
     public static class Input

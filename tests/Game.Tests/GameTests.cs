@@ -191,6 +191,7 @@ public class GameTests
     public void GameOverShowsTheLifeLeftAndKeepsTheBestLifeAcrossRuns() {
         Start();
         Game.CurrentLife = 12;
+        Assert.Equal(12, Game.HistoryHightLife());
         Assert.Contains("\"本关剩余生命：12\"\n    HistoryHightLifeText \"历史最高生命：12\"", Run("click GameOverBtn"));
         Assert.Equal(Menu, Run("click ReturnBtn"));
         Player.Load("Game");
